@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Microsoft.WindowsCE.Forms;
 
 namespace SmartDeviceApplication1
 {

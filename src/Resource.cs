@@ -162,7 +162,7 @@ namespace SmartDeviceApplication1
             {
                 // Folder of the running assembly's CodeBase. It is worked out again on every call
                 // rather than cached.
-                return Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                return Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             }
         }
         public static string StoreBlueDeviceInfoFileFullpah
