@@ -550,7 +550,7 @@ namespace SmartDeviceApplication1
 
                     if (NetControl2.IsCompressData)  ImageProcess.GetImage(Resource.CompressFilefullpath,Resource.StoreScreenImageFileFullpath,Resource.StoreScreenImageFileFullpath);
 
-						Bitmap bitmap1 = new Bitmap(Resource.StoreScreenImageFileFullpath);
+						Bitmap bitmap1 = new Bitmap(System.IO.Path.GetFullPath(Resource.StoreScreenImageFileFullpath));
 						Image im = bitmap1;
 						this.myPanel.Photo = im;
                 }

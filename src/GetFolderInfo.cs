@@ -89,7 +89,7 @@ namespace SmartDeviceApplication1
 					fs_tmp.Close();
 					if(!GetFolderInfo.ExtAndImageIndexForMobile.ContainsKey(btts2[i]))
 					{
-						GetFolderInfo.ImageListForMobile.Images.Add(new Bitmap(filefullpath));
+						GetFolderInfo.ImageListForMobile.Images.Add(new Bitmap(Path.GetFullPath(filefullpath)));
 						GetFolderInfo.ExtAndImageIndexForMobile.Add(btts2[i],GetFolderInfo.ImageListForMobile.Images.Count-1);						
 					}
 				}
