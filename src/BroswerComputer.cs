@@ -294,8 +294,8 @@ namespace SmartDeviceApplication1
 		}
 		
 		/// <summary>
-		/// Retries until the fetch succeeds or the user declines, which closes the form. Decoding
-		/// runs only after a success.
+		/// Retries until the fetch succeeds or the user declines, which closes the browser as its
+		/// Close key does. Decoding runs only after a success.
 		/// </summary>
 		private void GetrootFolders()
 		{
@@ -307,7 +307,7 @@ namespace SmartDeviceApplication1
 					if(MessageBox.Show("Connection Failed,Retry it?","Error",MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)==DialogResult.No)
 					{
 								
-						this.Close();
+						menuItem1_Click(this,EventArgs.Empty);
 						return;
 					}
 			}

@@ -100,6 +100,20 @@ namespace SmartDeviceApplication1.Tests
 		}
 
 		[Fact]
+		public void DecliningToRetryTheRootFoldersClosesAsCloseDoes()
+		{
+			string host = NetControl2.HostName;
+			NetControl2.HostName = "127.0.0.1:1";
+			WhenMessage(caption => DialogResult.No);
+			Call(browser, "GetrootFolders");
+			NetControl2.HostName = host;
+			Assert.False(browser.Visible);
+			Assert.Null(NetControl2.ProcessFileReceiveFinished);
+			browser.GotFocusCode();
+			browser.Show();
+		}
+
+		[Fact]
 		public void PropertyShowsNamePlaceAndSize()
 		{
 			Open("Desktop");
