@@ -81,6 +81,8 @@ namespace SmartDeviceApplication1.Tests
 			Point p = Panel.CusorPointInPhoto;
 			Key(Keys.Enter);
 			Assert.Equal("Left click at " + p.X * 2 + "," + p.Y * 2, LastLine(server));
+			// The new screen came back with the click, as XOR differences to the first.
+			Assert.True(NetControl2.IsCompressData);
 			Assert.Equal("Mouse  -Auto", form.Text);
 
 			server.Stop();
