@@ -35,6 +35,7 @@ namespace SmartDeviceApplication1
 		// Host and resolution of the last black-and-white screen, which the next one may be XORed
 		// with. Null when there is none.
 		private static string LastBlackWhiteImage=null;
+		private static string CurrentImage { get { return HostName+"|"+Resource.ResulotionIndex; } }
 		private static string LastError="";
 
 		public NetControl2()
@@ -67,7 +68,7 @@ namespace SmartDeviceApplication1
 				+"&a="+Uri.EscapeDataString(argument)+"&q="+Resource.ImageQualityIndex+"&r="+Resource.ResulotionIndex;
 			if(flag!=null)
 				url+="&f="+Uri.EscapeDataString(flag);
-			if(LastBlackWhiteImage==HostName+"|"+Resource.ResulotionIndex && Resource.ImageQualityIndex==0)
+			if(LastBlackWhiteImage==CurrentImage && Resource.ImageQualityIndex==0)
 				url+="&x=1";
 			try
 			{
@@ -162,7 +163,6 @@ namespace SmartDeviceApplication1
 		/// </summary>
 		private static bool ReceiveImage(string command,string argument,string flag)
 		{
-			string image=HostName+"|"+Resource.ResulotionIndex;
 			HttpWebResponse answer=Send(command,argument,flag,null);
 			LastBlackWhiteImage=null;
 			bool isok=false;
@@ -171,7 +171,7 @@ namespace SmartDeviceApplication1
 				IsCompressData=answer.ContentType==XorImageContentType;
 				isok=ReceiveFile(answer,IsCompressData?Resource.CompressFilefullpath:Resource.StoreScreenImageFileFullpath);
 				if(isok && Resource.ImageQualityIndex==0)
-					LastBlackWhiteImage=image;
+					LastBlackWhiteImage=CurrentImage;
 			}
 			return Finished(isok);
 		}
