@@ -20,8 +20,21 @@ namespace SmartDeviceApplication1
 		{
 			form.KeyPreview=true;
 			form.KeyDown+=new KeyEventHandler(Form_KeyDown);
+			form.VisibleChanged+=new EventHandler(Form_VisibleChanged);
 			form.ShowDialog();
+			form.VisibleChanged-=new EventHandler(Form_VisibleChanged);
 			form.KeyDown-=new KeyEventHandler(Form_KeyDown);
+		}
+
+		/// <summary>
+		/// Hiding the form ends ShowDialog as closing it does; under Mono a hidden dialog would
+		/// otherwise leave the other forms disabled.
+		/// </summary>
+		private static void Form_VisibleChanged(object sender,EventArgs e)
+		{
+			Form form=(Form)sender;
+			if(!form.Visible)
+				form.DialogResult=DialogResult.Cancel;
 		}
 
 		private static void Form_KeyDown(object sender,KeyEventArgs e)

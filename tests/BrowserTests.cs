@@ -26,6 +26,8 @@ namespace SmartDeviceApplication1.Tests
 			File.WriteAllText(Path.Combine(Desktop, "a.txt"), "hello");
 			new Random(1).NextBytes(Big);
 			File.WriteAllBytes(Path.Combine(Desktop, "big.bin"), Big);
+			// The root folders are kept for the program's one browser: start as a new program does.
+			Field<ArrayList>(typeof(BroswerComputer), "RootFolders").Clear();
 			Browser = new BroswerComputer();
 			Browser.GotFocusCode();
 			Browser.Show();

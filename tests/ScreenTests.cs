@@ -232,6 +232,25 @@ namespace SmartDeviceApplication1.Tests
 		}
 
 		[Fact]
+		public void ClosingTheBrowserGivesTheScreenBackAndBrowseShowsItAgain()
+		{
+			form.Show();
+			int shown = 0;
+			Action<BroswerComputer> close = browser =>
+			{
+				shown++;
+				Pump(() => Field<System.Collections.ArrayList>(typeof(BroswerComputer), "RootFolders").Count > 0);
+				Click(browser, "menuItem1_Click");
+			};
+			WhenShown(close);
+			Click(form, "menuItem6_Click");
+			Assert.True(form.Enabled);
+			WhenShown(close);
+			Click(form, "menuItem6_Click");
+			Assert.Equal(2, shown);
+		}
+
+		[Fact]
 		public void AWrongPasswordIsRefused()
 		{
 			Resource.PasswordForTransfer = Resource.Encript("wrong");
