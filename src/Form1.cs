@@ -411,6 +411,7 @@ namespace SmartDeviceApplication1
             this.listView1.Columns.Add(this.columnHeader1);
             this.listView1.Columns.Add(this.columnHeader2);
             this.listView1.FullRowSelect = true;
+            this.listView1.MultiSelect = false;
             this.listView1.Location = new System.Drawing.Point(16, 56);
             this.listView1.Size = new System.Drawing.Size(208, 96);
             this.listView1.View = System.Windows.Forms.View.Details;

@@ -95,6 +95,23 @@ namespace SmartDeviceApplication1.Tests
 		}
 
 		[Fact]
+		public void DeleteAfterNewConnectionRemovesTheNewPc()
+		{
+			Form1 form = Start("h1|@#$|one|False\n");
+			WhenShown<AddCumputer>(dialog =>
+			{
+				Field<TextBox>(dialog, "textBox1").Text = "localhost";
+				Field<TextBox>(dialog, "textBox3").Text = "Laptop";
+				Click(dialog, "menuItem1_Click");
+			});
+			Click(form, "menuItem4_Click");
+			Click(form, "menuItem12_Click");
+			Assert.Equal("one", Field<ListView>(form, "listView1").Items[0].Text);
+			Assert.Equal("h1", ((Computer)Computers.LoadFromFile()[0]).Host);
+			form.Dispose();
+		}
+
+		[Fact]
 		public void ViewAsksThePasswordAndShowsTheScreenOrFails()
 		{
 			PcServerStandIn.PcServer server = StartServer(4567, 60);
