@@ -30,9 +30,9 @@ namespace SmartDeviceApplication1.Tests
 		}
 
 		[Fact]
-		public void NewConnectionIsSavedAndCancelAddsNothing()
+		public void NewConnectionIsSavedAndSelectedAloneAndCancelAddsNothing()
 		{
-			Form1 form = Start("");
+			Form1 form = Start("h1|@#$|one|False\n");
 			WhenShown<AddCumputer>(dialog =>
 			{
 				Field<TextBox>(dialog, "textBox1").Text = "10.0.0.9";
@@ -40,12 +40,17 @@ namespace SmartDeviceApplication1.Tests
 				Click(dialog, "menuItem1_Click");
 			});
 			Click(form, "menuItem4_Click");
-			Assert.Equal("Office", Field<ListView>(form, "listView1").Items[0].Text);
-			Assert.Equal("10.0.0.9", ((Computer)Computers.LoadFromFile()[0]).Host);
+			Assert.Equal("Office", Field<ListView>(form, "listView1").Items[1].Text);
+			Assert.Equal("10.0.0.9", ((Computer)Computers.LoadFromFile()[1]).Host);
 
 			WhenShown<AddCumputer>(dialog => Click(dialog, "menuItem2_Click"));
 			Click(form, "menuItem4_Click");
-			Assert.Single(Computers.LoadFromFile());
+			Assert.Equal(2, Computers.LoadFromFile().Count);
+
+			// Only the new row is selected, so Delete removes it and keeps the other.
+			Click(form, "menuItem12_Click");
+			Assert.Equal("one", Field<ListView>(form, "listView1").Items[0].Text);
+			Assert.Equal("h1", ((Computer)Computers.LoadFromFile()[0]).Host);
 			form.Dispose();
 		}
 
@@ -91,23 +96,6 @@ namespace SmartDeviceApplication1.Tests
 			Click(form, "menuItem12_Click");
 			Assert.Single(Field<ListView>(form, "listView1").Items);
 			Assert.Equal("h2", ((Computer)Computers.LoadFromFile()[0]).Host);
-			form.Dispose();
-		}
-
-		[Fact]
-		public void DeleteAfterNewConnectionRemovesTheNewPc()
-		{
-			Form1 form = Start("h1|@#$|one|False\n");
-			WhenShown<AddCumputer>(dialog =>
-			{
-				Field<TextBox>(dialog, "textBox1").Text = "localhost";
-				Field<TextBox>(dialog, "textBox3").Text = "Laptop";
-				Click(dialog, "menuItem1_Click");
-			});
-			Click(form, "menuItem4_Click");
-			Click(form, "menuItem12_Click");
-			Assert.Equal("one", Field<ListView>(form, "listView1").Items[0].Text);
-			Assert.Equal("h1", ((Computer)Computers.LoadFromFile()[0]).Host);
 			form.Dispose();
 		}
 
