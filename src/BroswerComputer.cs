@@ -278,9 +278,9 @@ namespace SmartDeviceApplication1
 		
 		private void Progress(int sended,int total)
 		{
-			// Integer percentage; 150 of 600 gives 25. total must be nonzero, and sended*100 must
-			// fit in an int.
-			int i=sended*100/total;
+			// Integer percentage; 150 of 600 gives 25. total must be nonzero. The product is taken
+			// in a long, so files above 21 MB give the right figure too.
+			int i=(int)((long)sended*100/total);
 			this.Text=(i).ToString()+"%";
 		}
 		private void MessageSendBegin()
@@ -425,12 +425,15 @@ namespace SmartDeviceApplication1
 				}
 				else
 				{
+					// The paging keys move from the selected item, so they do nothing without one.
+					if(listView1.SelectedIndices.Count==0)
+						return;
 					if(e.KeyCode==Keys.Right)
 					{
 						// Right pages forward by rows of 9 and selects the middle of the next row,
 						// clamped to the last item. For example, index 4 gives row 1, end 17 and
 						// start 9, so index 13 is selected. With 12 items, end becomes 11, start
-						// 3, and index 7 is selected. A selection must exist.
+						// 3, and index 7 is selected.
 						int row=this.listView1.SelectedIndices[0]/9+1;
 						int end=(row+1)*9-1;
 						if(end>=listView1.Items.Count)
@@ -451,13 +454,16 @@ namespace SmartDeviceApplication1
 						{
 							// Left pages back by a row of 9. For example, index 20 gives row 3,
 							// start 9 and end 17, so index 13 is selected. Index 4 clamps start to
-							// 0 and selects index 4.
+							// 0 and selects index 4; with 3 items end is clamped to 2 and index 1 is
+							// selected.
 							int row=listView1.SelectedIndices[0]/9+1;
 							int start=(row-1)*9-1-8;
 							if(start <0)
 								start=0;
 							int center=start;
 							int end=start+8;
+							if(end>=listView1.Items.Count)
+								end=listView1.Items.Count-1;
 							this.listView1.Items[listView1.SelectedIndices[0]].Selected=false;
 							System.Windows.Forms.ListViewItem item=listView1.Items[(center+end)/2];
 							item.Selected=true;
@@ -629,6 +635,9 @@ namespace SmartDeviceApplication1
 				Resource.ShowUnRegisterWindows();
 				return;
 			}
+			// After a delete nothing is selected, and the menu stays enabled.
+			if(this.CurrentSelectedItem==null)
+				return;
 			if(MessageBox.Show("Delete\""+((System.Windows.Forms.ListViewItem)this.CurrentSelectedItem).Text+"\"?","Delete",System.Windows.Forms.MessageBoxButtons.YesNo,System.Windows.Forms.MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)==System.Windows.Forms.DialogResult.No)
 				return;
 			if(this.CurrentSelectedItem is Folder)

@@ -557,7 +557,9 @@ namespace SmartDeviceApplication1
                 }
                 catch
 				{
-					// Any failure while decoding or loading is reported as a memory shortage.
+					// Any failure while decoding or loading is reported as a memory shortage. The old
+					// bitmap is disposed by now, so the panel lets it go.
+					this.myPanel.Photo = null;
 					MessageBox.Show("Memery not enough,Please exit some program and retry ", "Error",MessageBoxButtons.OK,MessageBoxIcon.Exclamation,MessageBoxDefaultButton.Button1);
 				}
 				

@@ -37,6 +37,8 @@ namespace SmartDeviceApplication1
 			set
 			{
 				Picturebox.Hide();
+				// Null leaves no picture shown until the next one.
+				if(value==null){Picturebox.Image=null;return;}
 				if(Picturebox.Image==null)Picturebox.Size=value.Size;				
 				this.OriginalPhotoSize=value.Size;
 				Picturebox.Image=value;
@@ -230,7 +232,7 @@ namespace SmartDeviceApplication1
 				}
 				else if(kk==Keys.Down)
 				{
-					if(base.Bottom-Cusor.Top<6)
+					if(base.Height-Cusor.Top<6)
 					{
 						if(Picturebox.Bottom>=base.Height)
 							Picturebox.Top-=PerMoveForCusor;

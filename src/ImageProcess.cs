@@ -19,7 +19,10 @@ namespace SmartDeviceApplication1
 		{
 			
 			MemoryStream mmsout=XorTwoImage(DeCompress(GetMemoryStreamFromFile(ImgCompressFile)),GetMemoryStreamFromFile(ImgFile));
-			Image NewImg=new Bitmap(mmsout);
+			// A bitmap needs its stream for as long as it lives, so a copy is returned.
+			Bitmap StreamImg=new Bitmap(mmsout);
+			Image NewImg=new Bitmap(StreamImg);
+			StreamImg.Dispose();
 			mmsout.Close();
 			return NewImg;
 		}
@@ -44,6 +47,7 @@ namespace SmartDeviceApplication1
 				msout.Write(dbuff,0,size);
 			}
 			zis.Close();fs.Close();
+			msout.Position=0;
 			return msout;
 		}
 		public static void DeCompressFile(string filein,string fileout)
@@ -68,6 +72,7 @@ namespace SmartDeviceApplication1
 			for(int i=0;i<length;i++)
 				mms1.WriteByte((byte)(ms1.ReadByte()^ms2.ReadByte()));
 			ms1.Close();ms2.Close();
+			mms1.Position=0;
 			return mms1;
 		}
 		

@@ -52,8 +52,9 @@ namespace SmartDeviceApplication1
                     // folder. Its ParentFolder is the folder being shown.
                     listView1.Items.Add(new Folder("..", value));//include a link to parent folder
                     DirectoryInfo fileinfo = new DirectoryInfo(value.Fullpath);
-                    DirectoryInfo[] dirs = fileinfo.GetDirectories();
-                    FileInfo[] files = fileinfo.GetFiles();
+                    // A missing folder, such as an absent storage card, lists as empty.
+                    DirectoryInfo[] dirs = fileinfo.Exists ? fileinfo.GetDirectories() : new DirectoryInfo[0];
+                    FileInfo[] files = fileinfo.Exists ? fileinfo.GetFiles() : new FileInfo[0];
                     foreach (DirectoryInfo adir in dirs)
                     {
                         listView1.Items.Add(new Folder(adir.FullName, value));
@@ -238,7 +239,8 @@ namespace SmartDeviceApplication1
             if (e.KeyCode == Keys.Left)
             {
                 // Moves to the middle of the previous 9-item block. Index 22 gives nextIndex 9 and
-                // selects 13. Index 13 clamps nextIndex to 0 and selects 4.
+                // selects 13. Index 13 clamps nextIndex to 0 and selects 4. With 3 items
+                // bringDestIndex is clamped to 2 and index 1 is selected.
                 int totalRowIndex = listView1.SelectedIndices[0] / 9 + 1;
                 int nextIndex = (totalRowIndex - 1) * 9 - 1 - 8;
                 if (nextIndex < 0)
@@ -246,6 +248,8 @@ namespace SmartDeviceApplication1
 
                 int previousIndex = nextIndex;
                 int bringDestIndex = nextIndex + 8;
+                if (bringDestIndex >= listView1.Items.Count)
+                    bringDestIndex = listView1.Items.Count - 1;
                 listView1.Items[listView1.SelectedIndices[0]].Selected = false;
                 ListViewItem nextItem = listView1.Items[(previousIndex + bringDestIndex) / 2];
                 nextItem.Selected = true;

@@ -65,7 +65,8 @@ namespace SmartDeviceApplication1
         void UpdateANode(NodeItem node)
         {
             DirectoryInfo fileinfo = new DirectoryInfo(node.FullPath);
-            DirectoryInfo[] dirs = fileinfo.GetDirectories();
+            // A missing folder, such as an absent storage card, has no children.
+            DirectoryInfo[] dirs = fileinfo.Exists ? fileinfo.GetDirectories() : new DirectoryInfo[0];
             foreach (DirectoryInfo adir in dirs)
             {
                 node.Nodes.Add(new NodeItem(adir.Name));
@@ -143,8 +144,10 @@ namespace SmartDeviceApplication1
 
         private void menuItem2_Click(object sender, EventArgs e)
         {
-            // Needs a selected node. The tree's FullPath has no leading separator, so one is
-            // added.
+            // Without a selected node there is no folder yet, and the dialog stays open. The
+            // tree's FullPath has no leading separator, so one is added.
+            if (treeView1.SelectedNode == null)
+                return;
             SelectedFolderPath = "\\" + treeView1.SelectedNode.FullPath;
             PreFolderPath = SelectedFolderPath;
 

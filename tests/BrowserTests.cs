@@ -80,6 +80,12 @@ namespace SmartDeviceApplication1.Tests
 		public void RootFoldersThenAFolderAndBackUpAndClose()
 		{
 			Assert.Equal(new string[] { "Desktop", "Documents", "C:" }, new string[] { List.Items[0].Text, List.Items[1].Text, List.Items[2].Text });
+			// Left among three items stays in the list; with nothing selected the page keys do nothing.
+			Call(browser, "listView1_KeyDown", List, new KeyEventArgs(Keys.Left));
+			Assert.Equal(1, List.SelectedIndices[0]);
+			List.Items[1].Selected = false;
+			Call(browser, "listView1_KeyDown", List, new KeyEventArgs(Keys.Right));
+			Assert.Empty(List.SelectedIndices);
 			Open("Desktop");
 			Assert.Equal("..", List.Items[0].Text);
 			Assert.Equal("Sub", List.Items[1].Text);
@@ -143,6 +149,20 @@ namespace SmartDeviceApplication1.Tests
 		[Fact]
 		public void DownloadInPartsCarriesTheSameBytes()
 		{
+			// The phone's folders are those under the current directory; of the five roots only
+			// Temp is there, as on a phone without a storage card.
+			string phone = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Temp", "Sub")).Parent.Parent.FullName;
+			string cwd = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(phone);
+			SaveFileDialog picker = new SaveFileDialog();
+			Directory.SetCurrentDirectory(cwd);
+			TreeView tree = Field<TreeView>(picker, "treeView1");
+			Click(picker, "menuItem2_Click");
+			Assert.Null(picker.SelectedFolderPath);
+			tree.SelectedNode = tree.Nodes[3].Nodes[0];
+			Click(picker, "menuItem2_Click");
+			Assert.Equal(@"\Temp\Sub", picker.SelectedFolderPath);
+
 			Open("Desktop");
 			string target = Path.GetTempFileName();
 			new TransferFile(true, Item("big.bin"), target).ShowDialog();
@@ -154,8 +174,23 @@ namespace SmartDeviceApplication1.Tests
 		[Fact]
 		public void UploadLandsAndIsHandedToTheFolder()
 		{
-			string source = Path.GetTempFileName();
+			string phone = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+			string source = Path.Combine(phone, "note.txt");
 			File.WriteAllText(source, "from the phone");
+			OpenFileDialog picker = new OpenFileDialog();
+			picker.Show();
+			ListView list = Field<ListView>(picker, "listView1");
+			System.Reflection.PropertyInfo current = typeof(OpenFileDialog).GetProperty("CurrentFolder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			// A folder that is not there, as an absent storage card, shows ".." alone.
+			current.SetValue(picker, new Folder(Path.Combine(phone, "Storage Card"), null));
+			Assert.Equal(1, list.Items.Count);
+			current.SetValue(picker, new Folder(phone, null));
+			Call(picker, "listView1_KeyDown", list, new KeyEventArgs(Keys.Left));
+			Assert.Equal(0, list.SelectedIndices[0]);
+			list.Items[0].Selected = false;
+			list.Items[1].Selected = true;
+			Click(picker, "menuItem2_Click");
+			Assert.Equal(source, picker.SelectedFileFullpath);
 			FileItem sent = null;
 			TransferFile transfer = new TransferFile(false, new FileItem(source, "14", null), @"C:\Users\PC\Desktop\up.txt");
 			transfer.ProcessNewFileSendedToPC = file => sent = file;

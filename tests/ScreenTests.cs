@@ -59,6 +59,16 @@ namespace SmartDeviceApplication1.Tests
 			ImageProcess.DeCompressFile(Resource.StoreScreenImageFileFullpath, whole);
 			Assert.Equal(File.ReadAllBytes(whole), shown);
 			Assert.Equal(new Size(320, 240), Panel.Photo.Size);
+
+			// A screen that fails to load leaves the panel no disposed picture to paint.
+			File.WriteAllText(Resource.StoreScreenImageFileFullpath, "not a picture");
+			Exception painting = null;
+			System.Threading.ThreadExceptionEventHandler record = (sender, e) => painting = e.Exception;
+			Application.ThreadException += record;
+			WhenMessage(caption => DialogResult.OK);
+			Call(form, "ProcessRecivedFileFinished", true, null);
+			Application.ThreadException -= record;
+			Assert.Null(painting);
 		}
 
 		[Fact]
