@@ -711,6 +711,9 @@ namespace SmartDeviceApplication1
 
 		private void menuItem9_Click(object sender, System.EventArgs e)
 		{
+			// After a delete nothing is selected, and the menu stays enabled.
+			if(this.CurrentSelectedItem==null)
+				return;
 			ShowFileInfo sfi=new ShowFileInfo((FileItem)this.CurrentSelectedItem);
 			sfi.ShowDialog();
 		}

@@ -130,6 +130,10 @@ namespace SmartDeviceApplication1.Tests
 			Assert.Contains("big.bin", text);
 			Assert.Contains(@"C:\Users\PC\Desktop", text);
 			Assert.Contains("585 KB", text);
+			// With nothing selected, as after a delete, Property shows nothing.
+			foreach (ListViewItem item in List.Items)
+				item.Selected = false;
+			Click(browser, "menuItem9_Click");
 		}
 
 		[Fact]
