@@ -96,7 +96,7 @@ namespace SmartDeviceApplication1
 
 		private void Progress(int sended,int total)
 		{
-			label2.Text=(sended*100/total).ToString()+"%  "+Resource.ConvertSize(sended)+" / "+Resource.ConvertSize(total);
+			label2.Text=((long)sended*100/total).ToString()+"%  "+Resource.ConvertSize(sended)+" / "+Resource.ConvertSize(total);
 			label2.Update();
 		}
 
