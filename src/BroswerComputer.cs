@@ -60,11 +60,11 @@ namespace SmartDeviceApplication1
 					Folder systemfolder=(Folder)RootFolders[0];
 					Folder myfolder=(Folder)RootFolders[1];
 					if(value.Fullpath.StartsWith(systemfolder.Fullpath)==true)
-						label1.Text=(value.Fullpath).Replace(systemfolder.Fullpath,systemfolder.Text);
+						label1.Text=value.Fullpath.Replace(systemfolder.Fullpath,systemfolder.Text);
 					else
 					{
 						if(value.Fullpath.StartsWith(myfolder.Fullpath)==true)
-							label1.Text=(value.Fullpath).Replace(myfolder.Fullpath,myfolder.Text);
+							label1.Text=value.Fullpath.Replace(myfolder.Fullpath,myfolder.Text);
 						else
 							label1.Text=value.Fullpath;
 					}
@@ -281,7 +281,7 @@ namespace SmartDeviceApplication1
 			// Integer percentage; 150 of 600 gives 25. total must be nonzero. The product is taken
 			// in a long, so files above 21 MB give the right figure too.
 			int i=(int)((long)sended*100/total);
-			this.Text=(i).ToString()+"%";
+			this.Text=i.ToString()+"%";
 		}
 		private void MessageSendBegin()
 		{
@@ -441,9 +441,8 @@ namespace SmartDeviceApplication1
 						int start=end-8;
 						if(start <0)
 							start=0;
-						int center=end;
 						this.listView1.Items[listView1.SelectedIndices[0]].Selected=false;
-						System.Windows.Forms.ListViewItem item=listView1.Items[(start+center)/2];
+						System.Windows.Forms.ListViewItem item=listView1.Items[(start+end)/2];
 						item.Selected=true;
 						item.Focused=true;
 						listView1.EnsureVisible(end);
@@ -460,12 +459,11 @@ namespace SmartDeviceApplication1
 							int start=(row-1)*9-1-8;
 							if(start <0)
 								start=0;
-							int center=start;
 							int end=start+8;
 							if(end>=listView1.Items.Count)
 								end=listView1.Items.Count-1;
 							this.listView1.Items[listView1.SelectedIndices[0]].Selected=false;
-							System.Windows.Forms.ListViewItem item=listView1.Items[(center+end)/2];
+							System.Windows.Forms.ListViewItem item=listView1.Items[(start+end)/2];
 							item.Selected=true;
 							item.Focused=true;
 							listView1.EnsureVisible(start);
@@ -646,11 +644,10 @@ namespace SmartDeviceApplication1
 				Folder folder=(Folder)this.CurrentSelectedItem;
 				do
 				{
-					bool isok=NetControl2.DelFolderInComputer(folder.Fullpath);
-					delok=isok;
+					delok=NetControl2.DelFolderInComputer(folder.Fullpath);
 					// Retries until deletion succeeds or the user declines. The cache and list
 					// change only on success.
-					if(isok==false&&MessageBox.Show("Connection Failed,Retry it?","Error",MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)==DialogResult.No)
+					if(delok==false&&MessageBox.Show("Connection Failed,Retry it?","Error",MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)==DialogResult.No)
 						break;
 				}
 				while(!delok);
@@ -667,9 +664,8 @@ namespace SmartDeviceApplication1
 				FileItem fileitem=(FileItem)this.CurrentSelectedItem;
 				do
 				{
-					bool isok=NetControl2.DelFileInComputer(fileitem.Fullpath);
-					delok=isok;
-					if(isok==false&&MessageBox.Show("Connection Failed,Retry it?","Error",MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)==DialogResult.No)
+					delok=NetControl2.DelFileInComputer(fileitem.Fullpath);
+					if(delok==false&&MessageBox.Show("Connection Failed,Retry it?","Error",MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button1)==DialogResult.No)
 						break;
 				}
 				while(!delok);

@@ -551,9 +551,7 @@ namespace SmartDeviceApplication1
 
                     if (NetControl2.IsCompressData)  ImageProcess.GetImage(Resource.CompressFilefullpath,Resource.StoreScreenImageFileFullpath,Resource.StoreScreenImageFileFullpath);
 
-						Bitmap bitmap1 = new Bitmap(System.IO.Path.GetFullPath(Resource.StoreScreenImageFileFullpath));
-						Image im = bitmap1;
-						this.myPanel.Photo = im;
+						this.myPanel.Photo = new Bitmap(System.IO.Path.GetFullPath(Resource.StoreScreenImageFileFullpath));
                 }
                 catch
 				{
@@ -604,10 +602,9 @@ namespace SmartDeviceApplication1
 		
 		private void Progress(int sended,int total) 
 		{
-			// The cast applies to sended only, so the division is integer and truncates: 37 of 150
-			// gives 3700 / 150 = 24. A total of 0 throws DivideByZeroException, and sended above
-			// 21,474,836 overflows int.
-			int progree=(int)sended *100 / total;
+			// The division is integer and truncates: 37 of 150 gives 3700 / 150 = 24. A total of 0
+			// throws DivideByZeroException, and sended above 21,474,836 overflows int.
+			int progree=sended *100 / total;
 			this.Text=progree.ToString()+"%";
 			
 		}
@@ -642,7 +639,7 @@ namespace SmartDeviceApplication1
             // one-second pause between.
             for (int i = 0; i < 2; i++)
             {
-                if ((object)BroswerFiles != null) BroswerFiles.Dispose();
+                if (BroswerFiles != null) BroswerFiles.Dispose();
 
 
                 Application.Exit();
@@ -838,7 +835,7 @@ namespace SmartDeviceApplication1
 		private void menuItem6_Click(object sender, System.EventArgs e)
 		{
 			// The browser is created once and reused for later opens.
-			if ((object)BroswerFiles == null) BroswerFiles = new BroswerComputer();
+			if (BroswerFiles == null) BroswerFiles = new BroswerComputer();
 			BroswerFiles.GotFocusCode();
 			AppRunner.Run(BroswerFiles); 
 		}

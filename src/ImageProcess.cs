@@ -38,7 +38,7 @@ namespace SmartDeviceApplication1
 		private static MemoryStream DeCompress(MemoryStream fs)
 		{
 			ZipInputStream zis=new ZipInputStream(fs);
-			ZipEntry zen=zis.GetNextEntry();
+			zis.GetNextEntry();
 			byte[] dbuff=new byte[50000];
 			int size=0;
 			MemoryStream msout=new MemoryStream();

@@ -266,7 +266,7 @@ namespace SmartDeviceApplication1
             if (size < 1024)
                 return size.ToString() + " Bytes";
             else if (size < 1024 * 1024)
-                return ((int)(size / 1024)).ToString() + " KB";
+                return (size / 1024).ToString() + " KB";
             else
             {
                 long M = size / (1024 * 1024);
@@ -287,7 +287,7 @@ namespace SmartDeviceApplication1
             if (size < 1024)
                 return size.ToString() + "B";
             else if (size < 1024 * 1024)
-                return ((int)(size / 1024)).ToString() + "K";
+                return (size / 1024).ToString() + "K";
             else
             {
                 long M = size / (1024 * 1024);
