@@ -28,16 +28,15 @@ namespace SmartDeviceApplication1
 			StreamReader sr=new StreamReader(fs,Encoding.Default,false,30);
 			int currentposition=0;
 			string str;
-			string[] ss;
-			string[] btts;
+			string[] files;
+			string[] icons;
 
 			str=sr.ReadLine();
 			currentposition+=Encoding.Default.GetByteCount(str)+2;
 			if(str=="")Directores=null;
 			else 
 			{
-				string[] dirories=str.Split('|');
-				Directores=dirories;
+				Directores=str.Split('|');
 			}
 
 			str=sr.ReadLine();
@@ -49,14 +48,14 @@ namespace SmartDeviceApplication1
 			}
 			else
 			{
-				ss=str.Split('|');
+				files=str.Split('|');
 				
-				FileNames=new string[ss.Length/2];
-				FileSizes=new string[ss.Length/2];
-				for(int i=0;i<ss.Length-1;i=i+2)
+				FileNames=new string[files.Length/2];
+				FileSizes=new string[files.Length/2];
+				for(int i=0;i<files.Length-1;i=i+2)
 				{
-					FileNames[i/2]=ss[i];
-					FileSizes[i/2]=ss[i+1];
+					FileNames[i/2]=files[i];
+					FileSizes[i/2]=files[i+1];
 				}
 			}
 			str=sr.ReadLine();
@@ -65,32 +64,32 @@ namespace SmartDeviceApplication1
 				fs.Close();
 			else
 			{
-				btts=str.Split('|');
-				string[] btts2=new string[btts.Length/2];
-				string[] btts3=new string[btts.Length/2];
-				for(int i=0;i<btts.Length-1;i=i+2)
+				icons=str.Split('|');
+				string[] extnames=new string[icons.Length/2];
+				string[] iconsizes=new string[icons.Length/2];
+				for(int i=0;i<icons.Length-1;i=i+2)
 				{
-					btts2[i/2]=btts[i];
-					btts3[i/2]=btts[i+1];
+					extnames[i/2]=icons[i];
+					iconsizes[i/2]=icons[i+1];
 				}
 				fs.Position=currentposition+102;
-				DirectoryInfo di=new DirectoryInfo(Resource.AppHomeDirectory+"\\"+GetFolderInfo.IconFolderName);;
+				DirectoryInfo di=new DirectoryInfo(Resource.AppHomeDirectory+"\\"+GetFolderInfo.IconFolderName);
 				if(!di.Exists)
 					di.Create();
-				for(int i=0;i<btts2.Length;i++)
+				for(int i=0;i<extnames.Length;i++)
 				{
-					byte[] hbtts=new byte[int.Parse(btts3[i])];					
-					fs.Read(hbtts,0,hbtts.Length);					
-					if(!IsPlainIconName(btts2[i]))
+					byte[] iconbytes=new byte[int.Parse(iconsizes[i])];					
+					fs.Read(iconbytes,0,iconbytes.Length);					
+					if(!IsPlainIconName(extnames[i]))
 						continue;
-					string filefullpath=Resource.AppHomeDirectory+"\\"+GetFolderInfo.IconFolderName+"\\"+btts2[i]+".ico";
+					string filefullpath=Resource.AppHomeDirectory+"\\"+GetFolderInfo.IconFolderName+"\\"+extnames[i]+".ico";
 					FileStream fs_tmp=new FileStream(filefullpath,FileMode.Create);					
-					fs_tmp.Write(hbtts,0,hbtts.Length);
+					fs_tmp.Write(iconbytes,0,iconbytes.Length);
 					fs_tmp.Close();
-					if(!GetFolderInfo.ExtAndImageIndexForMobile.ContainsKey(btts2[i]))
+					if(!GetFolderInfo.ExtAndImageIndexForMobile.ContainsKey(extnames[i]))
 					{
 						GetFolderInfo.ImageListForMobile.Images.Add(new Bitmap(Path.GetFullPath(filefullpath)));
-						GetFolderInfo.ExtAndImageIndexForMobile.Add(btts2[i],GetFolderInfo.ImageListForMobile.Images.Count-1);						
+						GetFolderInfo.ExtAndImageIndexForMobile.Add(extnames[i],GetFolderInfo.ImageListForMobile.Images.Count-1);						
 					}
 				}
 				sr.Close();

@@ -215,55 +215,52 @@ namespace SmartDeviceApplication1
             if (e.KeyCode == Keys.Right)
             {
                 // Pages in blocks of 9 items and selects the middle of the next block. Index 4
-                // gives nextIndex 17, previousIndex 9, and selects 13. With 12 items nextIndex is
-                // clamped to 11 and index 7 is selected. A selection must exist, or
-                // SelectedIndices[0] throws.
-                int totalRowIndex = listView1.SelectedIndices[0] / 9 + 1;
-                int nextIndex = (totalRowIndex + 1) * 9 - 1;
-                if (nextIndex >= listView1.Items.Count)
+                // gives end 17, start 9, and selects 13. With 12 items end is clamped to 11 and
+                // index 7 is selected. A selection must exist, or SelectedIndices[0] throws.
+                int row = listView1.SelectedIndices[0] / 9 + 1;
+                int end = (row + 1) * 9 - 1;
+                if (end >= listView1.Items.Count)
                 {
-                    nextIndex = listView1.Items.Count - 1;
+                    end = listView1.Items.Count - 1;
                 }
 
-                int previousIndex = nextIndex - 8;
-                if (previousIndex < 0)
-                    previousIndex = 0;
-                int bringDestIndex = (nextIndex == listView1.Items.Count - 1) ? nextIndex : nextIndex;
+                int start = end - 8;
+                if (start < 0)
+                    start = 0;
                 listView1.Items[listView1.SelectedIndices[0]].Selected = false;
-                ListViewItem nextItem = listView1.Items[(previousIndex + bringDestIndex) / 2];
+                ListViewItem nextItem = listView1.Items[(start + end) / 2];
                 nextItem.Selected = true;
                 nextItem.Focused = true;
-                listView1.EnsureVisible(nextIndex);
+                listView1.EnsureVisible(end);
                 return;
             }
             if (e.KeyCode == Keys.Left)
             {
-                // Moves to the middle of the previous 9-item block. Index 22 gives nextIndex 9 and
-                // selects 13. Index 13 clamps nextIndex to 0 and selects 4. With 3 items
-                // bringDestIndex is clamped to 2 and index 1 is selected.
-                int totalRowIndex = listView1.SelectedIndices[0] / 9 + 1;
-                int nextIndex = (totalRowIndex - 1) * 9 - 1 - 8;
-                if (nextIndex < 0)
-                    nextIndex = 0;
+                // Moves to the middle of the previous 9-item block. Index 22 gives start 9 and
+                // selects 13. Index 13 clamps start to 0 and selects 4. With 3 items end is
+                // clamped to 2 and index 1 is selected.
+                int row = listView1.SelectedIndices[0] / 9 + 1;
+                int start = (row - 1) * 9 - 1 - 8;
+                if (start < 0)
+                    start = 0;
 
-                int previousIndex = nextIndex;
-                int bringDestIndex = nextIndex + 8;
-                if (bringDestIndex >= listView1.Items.Count)
-                    bringDestIndex = listView1.Items.Count - 1;
+                int end = start + 8;
+                if (end >= listView1.Items.Count)
+                    end = listView1.Items.Count - 1;
                 listView1.Items[listView1.SelectedIndices[0]].Selected = false;
-                ListViewItem nextItem = listView1.Items[(previousIndex + bringDestIndex) / 2];
+                ListViewItem nextItem = listView1.Items[(start + end) / 2];
                 nextItem.Selected = true;
                 nextItem.Focused = true;
-                listView1.EnsureVisible(nextIndex);
+                listView1.EnsureVisible(start);
                 return;
             }
             // F8 jumps to the first item and F9 to the last.
             if (e.KeyCode == Keys.F8)
             {
                 listView1.Items[listView1.SelectedIndices[0]].Selected = false;
-                ListViewItem last = listView1.Items[0];
-                last.Selected = true;
-                last.Focused = true;
+                ListViewItem first = listView1.Items[0];
+                first.Selected = true;
+                first.Focused = true;
                 listView1.EnsureVisible(0);
                 return;
             }
