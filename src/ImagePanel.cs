@@ -208,7 +208,7 @@ namespace SmartDeviceApplication1
 							Picturebox.Left+=PerMoveForCusor;
 					}
 					else
-						Cusor.Left-=5;
+						Cusor.Left-=PerMoveForCusor;
 				}
 				else if(kk==Keys.Right)
 				{
